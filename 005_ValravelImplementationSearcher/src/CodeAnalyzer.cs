@@ -5,6 +5,7 @@ using System.Web;
 namespace Valravel.Implementation.Searcher {
     public class CodeAnalyzer {
         public static string Analyzer(string uri, string query, string pattern, string encoding) {
+            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
             using(WebClienter clienter = new WebClienter()) {
                 clienter.Encoding = Encoding.GetEncoding(encoding);
 
