@@ -25,6 +25,9 @@ namespace Stubs
             { "www.soso.com", new[] { "w", "搜索到约{0}项结果，用" } },
         };
 
+        // Not registered process-wide: the searchers' own library must do that for itself.
+        static readonly Encoding Gb2312 = CodePagesEncodingProvider.Instance.GetEncoding("gb2312");
+
         static void Main(string[] args)
         {
             int port = args.Length > 0 ? int.Parse(args[0]) : 8118;
@@ -39,7 +42,6 @@ namespace Stubs
         /// </summary>
         public static TcpListener Start(int port, string pages)
         {
-            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
             TcpListener listener = new TcpListener(IPAddress.Loopback, port);
             listener.Start();
             Thread thread = new Thread(() =>
@@ -74,7 +76,6 @@ namespace Stubs
 
         static void Answer(NetworkStream stream, string pages)
         {
-            Encoding gb2312 = Encoding.GetEncoding("gb2312");
             StreamReader reader = new StreamReader(stream, Encoding.ASCII);
             // GET http://host/path?query HTTP/1.1, then the headers up to an empty line
             Uri uri = new Uri(reader.ReadLine().Split(' ')[1]);
@@ -85,7 +86,7 @@ namespace Stubs
             string[] engine;
             if (Engines.TryGetValue(uri.Host, out engine))
             {
-                string word = HttpUtility.ParseQueryString(uri.Query, gb2312)[engine[0]] ?? "";
+                string word = HttpUtility.ParseQueryString(uri.Query, Gb2312)[engine[0]] ?? "";
                 int count = File.ReadLines(Path.Combine(pages, uri.Host + ".txt"))
                     .Count(line => line.IndexOf(word, StringComparison.OrdinalIgnoreCase) >= 0);
                 status = "200 OK";
@@ -93,7 +94,7 @@ namespace Stubs
                     ? string.Format(engine[1], count.ToString("N0", CultureInfo.InvariantCulture))
                     : "没有找到与“" + HttpUtility.HtmlEncode(word) + "”相关的结果。") + "</body></html>";
             }
-            byte[] content = gb2312.GetBytes(body);
+            byte[] content = Gb2312.GetBytes(body);
             byte[] head = Encoding.ASCII.GetBytes("HTTP/1.1 " + status + "\r\nContent-Type: text/html\r\nContent-Length: "
                 + content.Length + "\r\nConnection: close\r\n\r\n");
             stream.Write(head, 0, head.Length);
