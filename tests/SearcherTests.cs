@@ -100,7 +100,7 @@ namespace Valravel.Tests
         }
 
         [Fact]
-        public void EventWorksWithoutActionsOrSubscribers()
+        public void EventWorksWithoutActionsOrSubscribersAndPastAFailingOne()
         {
             TextWriter console = Console.Out;
             StringWriter output = new StringWriter();
@@ -119,6 +119,15 @@ namespace Valravel.Tests
                 new GoogleSearcher(withoutActions);
                 new SosoSearcher(withoutActions);
                 withoutActions.RaiseSampleEvent("valravel");
+
+                // A subscriber whose site fails: its message is printed and the next one still answers.
+                IndexEvent oneFails = new IndexEvent();
+                string answer = null;
+                oneFails.Actions = (s, a) => answer = a;
+                oneFails.SampleEvent += (s, w) => throw new WebException("www.google.cn unreachable");
+                new SosoSearcher(oneFails);
+                oneFails.RaiseSampleEvent("valravel");
+                Assert.Equal("1,500", answer);
             }
             finally
             {
@@ -127,6 +136,7 @@ namespace Valravel.Tests
             Assert.Contains("Baidu Searched result count:1,234", output.ToString());
             Assert.Contains("Google searched result count:1,001", output.ToString());
             Assert.Contains("Soso searched result count:1,500", output.ToString());
+            Assert.Contains("www.google.cn unreachable", output.ToString());
         }
     }
 }

@@ -13,9 +13,16 @@ namespace Valravel.Implementation.Searcher {
         //激发采样事件
         public virtual void RaiseSampleEvent(string word) {
             // With no subscribers SampleEvent is null, so raising it without this check would
-            // throw; the sender passed on is this IndexEvent.
+            // throw; the sender passed on is this IndexEvent. Each subscriber is called on its own,
+            // so one that throws has its message printed and the others still answer.
             if(SampleEvent != null)
-                SampleEvent(this, word);
+                foreach(SampleEventHandler handler in SampleEvent.GetInvocationList()) {
+                    try {
+                        handler(this, word);
+                    } catch(Exception ex) {
+                        Console.WriteLine(ex.Message);
+                    }
+                }
         }
     }
 }
