@@ -25,7 +25,7 @@ namespace Valravel.Implementation.Searcher {
         /// changing either property affects only later downloads.
         /// </summary>
         public string DownLoadString(Uri UriAddress) {
-            WebClient webclient = new WebClient();
+            using WebClient webclient = new WebClient();
             // Credentials are set only when one was given; otherwise the WebClient keeps its own
             // default.
             if(null != Credential) webclient.Credentials = Credential;
