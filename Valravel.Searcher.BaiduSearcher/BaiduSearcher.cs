@@ -18,11 +18,11 @@ namespace Valravel.Searcher.BaiduSearcher
 
             // The cast assumes the event is raised with the IndexEvent itself as sender; any other
             // sender type throws InvalidCastException.
-            IndexEvent handler = (IndexEvent)sender;
+            IndexEvent index = (IndexEvent)sender;
             // Actions is optional; without a subscriber the count is only printed.
-            if (null != handler.Actions)
+            if (null != index.Actions)
             {
-                handler.Actions(this, result);
+                index.Actions(this, result);
             }
 
             Console.WriteLine("Baidu Searched result count:" + result);

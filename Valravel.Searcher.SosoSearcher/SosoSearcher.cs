@@ -17,10 +17,10 @@ namespace Valravel.Searcher.SosoSearcher
         void e_SampleEvent(object sender, string e)
         {
             var result = CodeAnalyzer.Analyzer("http://www.soso.com/q?pid=s.idx&w={0}", e, "搜索到约([\\d,]*)项结果，用", "gb2312");
-            var _sender = (IndexEvent)sender;
+            var index = (IndexEvent)sender;
             // Actions may have no listeners; the count is still printed below.
-            if (null != _sender.Actions)
-                _sender.Actions(this, result);
+            if (null != index.Actions)
+                index.Actions(this, result);
             Console.WriteLine("Soso searched result count:" + result);
         }
     }
